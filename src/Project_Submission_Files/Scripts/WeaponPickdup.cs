@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WeaponPickup : MonoBehaviour
+{
+    public int weaponIndex;
+}
