@@ -76,6 +76,7 @@ namespace UnityEngine
         static void LoadScene(int index)
         {
             sceneToLoad = null;
+            Gui.Clear();
             foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.kept).ToList())
                 Kill(g);
             building = true;
