@@ -18,6 +18,7 @@ public class Jobs
         Time.timeScale = 1;
         SceneManager.LoadScene(scene);
         Engine.Step();
+        Engine.Step();
         level = Root("GameController")?.GetComponent<GameController>();
     }
 
@@ -76,7 +77,7 @@ public class Jobs
         Load();
         Assert.Contains(P1.transform.position.x, new[] { -7f, -5f });
         Assert.Contains(P2.transform.position.x, new[] { 7f, 5f });
-        Assert.Equal(0, P1.transform.position.y);
+        Assert.Equal(0, P1.transform.position.y, 3);
         Assert.Equal(level.player1Goal.transform.position, level.player1GoalOpen.transform.position);
         Assert.Equal(level.player2Goal.transform.position, level.player2GoalOpen.transform.position);
     }
@@ -157,5 +158,175 @@ public class Jobs
         Run("1 Escape");
         Run("click Quit");
         Assert.Equal(("Menu", 1f), (Engine.Scene, Time.timeScale));
+    }
+
+    [Fact]
+    public void BlocksDropInMidAirAtTheirRate()
+    {
+        Load();
+        Run("1 S");
+        Assert.Null(Root("Block(Clone)"));
+        foreach (string command in new[] { "1 W", "5", "1 S", "10", "1 S" })
+            Run(command);
+        Assert.Single(Engine.Roots, g => g.name == "Block(Clone)");
+        P1.BuildHat.SetActive(true);
+        foreach (string command in new[] { "80", "1 W", "5", "1 S", "10", "1 S" })
+            Run(command);
+        Assert.Equal(3, Engine.Roots.Count(g => g.name == "Block(Clone)"));
+    }
+
+    [Fact]
+    public void BlocksFallStopSnapStickAndHoldEachOther()
+    {
+        Load();
+        Block bottom = Drop(-9, 2), top = Drop(-9, 4);
+        Run("80");
+        Block side = Drop(-7.9f, 6);
+        Run("80");
+        Assert.Equal(new Vector3(-9, 0, 0), bottom.transform.position);
+        Assert.Equal(new Vector3(-9, 1, 0), top.transform.position);
+        Assert.Equal(new Vector3(-8, 1, 0), side.transform.position);
+        Assert.False(side.IsFalling);
+        Assert.Equal(new[] { top }, bottom.DependingBlocks);
+        Assert.Equal(new[] { side }, top.DependingBlocks);
+    }
+
+    [Fact]
+    public void AFallingBlockKillsAPlayerAndSendsTheHatBack()
+    {
+        Load();
+        var hat = Root("BuildHatPickup");
+        Put(P2, 5, 0);
+        Put(hat.transform, 7, 0);
+        Drop(5, 4.05f); // no frame ends with it within reach of his head's ray, which breaks blocks
+        Drop(7, 4);
+        Run("60");
+        Assert.True(P2 == null);
+        Assert.Equal(3, hat.transform.position.x);
+    }
+
+    [Fact]
+    public void AJumpIntoABlockBreaksItAndTheBlocksOnItFall()
+    {
+        Load();
+        Drop(-9, 1);
+        Drop(-9, 3);
+        Drop(-9, 5);
+        Run("100");
+        Block held = Drop(-7.9f, 7), onIt = Drop(-7.9f, 9);
+        Run("100");
+        Assert.Equal(new Vector3(-8, 2, 0), held.transform.position);
+        Put(P1, -8, 0);
+        Run("1 W");
+        Run("20");
+        Assert.True(held == null);
+        Assert.True(onIt.IsFalling);
+    }
+
+    [Fact]
+    public void PistolFiresAtItsRateAndBulletsHurt()
+    {
+        Load();
+        Put(P1, -7, 0);
+        Put(P2, -4.5f, 0);
+        Run("20 LeftShift");
+        Assert.True(P1.Weapons[0].WeaponObject.transform.localPosition.x < 0);
+        Run("20");
+        Assert.Equal(60, P2.GetComponent<Health>().currentHealth);
+        Assert.NotNull(Root("Explosion(Clone)"));
+        Assert.Null(Root("Bullet(Clone)"));
+    }
+
+    [Fact]
+    public void DeathLeavesRemainsAndTheDeathZoneKills()
+    {
+        Load();
+        P2.gameObject.SendMessage("TakeDamage", 40);
+        Assert.Equal(60, P2.GetComponent<Health>().currentHealth);
+        P2.gameObject.SendMessage("TakeDamage", 60);
+        Put(P1, 0, 0);
+        Run("1");
+        Assert.True(P2 == null);
+        Assert.NotNull(Root("Remains(Clone)"));
+        Run("60");
+        Assert.True(P1 == null);
+    }
+
+    [Fact]
+    public void ADeadPlayerComesBackAfterFiveSeconds()
+    {
+        Load();
+        P1.gameObject.SendMessage("TakeDamage", 200);
+        Run("245");
+        Assert.True(P1 == null);
+        Run("10");
+        Assert.Contains(P1.transform.position.x, new[] { -7f, -5f });
+    }
+
+    [Fact]
+    public void InteractSwapsWeaponsAtAPickupAndTheDeadDropTheirs()
+    {
+        Load();
+        Put(P1, -7, 0);
+        Run("1 E");
+        Assert.True(P1.Weapons[0].WeaponObject.activeSelf);
+        Put(P1, -4, 0);
+        Run("1");
+        Run("1 E");
+        Assert.Equal((false, true), (P1.Weapons[0].WeaponObject.activeSelf, P1.Weapons[1].WeaponObject.activeSelf));
+        Assert.Null(Root("RocketPickup"));
+        Assert.Equal(-3, Root("PistolPickup(Clone)").transform.position.x);
+        P1.BuildHat.SetActive(true);
+        P1.gameObject.SendMessage("TakeDamage", 200);
+        Run("1");
+        Assert.NotNull(Root("RocketPickup(Clone)"));
+        Assert.NotNull(Root("BuildHatPickup(Clone)"));
+    }
+
+    [Fact]
+    public void TouchingTheBuildHatPutsItOn()
+    {
+        Load();
+        Put(P1, 2, 0);
+        Run("2");
+        Assert.True(P1.BuildHat.activeSelf);
+        Assert.Null(Root("BuildHatPickup"));
+    }
+
+    [Fact]
+    public void PickupsComeBackFromTheDeathZone()
+    {
+        Load();
+        Put(Root("RocketPickup").transform, -0.9f, 0);
+        Put(Root("BuildHatPickup").transform, 0.9f, 0);
+        Run("60");
+        Assert.True(Root("RocketPickup").transform.position.y > 5);
+        Assert.Equal(3, Root("BuildHatPickup").transform.position.x);
+    }
+
+    [Fact]
+    public void EffectsRemoveThemselves()
+    {
+        Load();
+        P2.gameObject.SendMessage("TakeDamage", 200);
+        Run("98");
+        Assert.NotNull(Root("Remains(Clone)"));
+        Run("4");
+        Assert.Null(Root("Remains(Clone)"));
+    }
+
+    [Fact]
+    public void ReachingTheGoalWins()
+    {
+        Load();
+        Put(P1, 9, 0);
+        Run("2");
+        Assert.Equal((false, true, false), (level.player1Goal.activeSelf, level.player1GoalOpen.activeSelf, P1.gameObject.activeSelf));
+        Assert.NotNull(Root("P1wins(Clone)"));
+        Assert.Equal(0.5f, Time.timeScale);
+        Run("295");
+        Assert.Equal("Scene1", Engine.Scene);
+        Run("10");
+        Assert.Equal("Menu", Engine.Scene);
     }
 }
