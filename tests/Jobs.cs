@@ -329,4 +329,29 @@ public class Jobs
         Run("10");
         Assert.Equal("Menu", Engine.Scene);
     }
+
+    [Fact]
+    public void PlayerTwoWinsOnHisOwnGoal()
+    {
+        Load();
+        Put(P2, -9, 0);
+        Run("2");
+        Assert.False(level.player2Goal.activeSelf);
+        Assert.NotNull(Root("P2wins(Clone)"));
+        Assert.Null(Root("P1wins(Clone)"));
+    }
+
+    [Fact]
+    public void ARocketHitsAndSplashes()
+    {
+        Load();
+        P1.Weapons[0].WeaponObject.SetActive(false);
+        P1.Weapons[1].WeaponObject.SetActive(true);
+        Put(P1, -7, 0);
+        Put(P2, -4.5f, 0);
+        Run("1");
+        Run("1 LeftShift");
+        Run("30");
+        Assert.Equal(10, P2.GetComponent<Health>().currentHealth);
+    }
 }
