@@ -339,6 +339,12 @@ public class Jobs
         Assert.False(level.player2Goal.activeSelf);
         Assert.NotNull(Root("P2wins(Clone)"));
         Assert.Null(Root("P1wins(Clone)"));
+        Load();
+        P1.gameObject.SendMessage("TakeDamage", 200);
+        Run("1");
+        Put(P2, -9, 0);
+        Run("2");
+        Assert.NotNull(Root("P2wins(Clone)"));
     }
 
     [Fact]

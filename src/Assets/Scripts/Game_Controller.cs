@@ -53,9 +53,9 @@ public class GameController : MonoBehaviour
             spawningPl2 = true;
         }
 
-        if (!gameOver && player1Instance != null)
+        if (!gameOver)
         {
-            if (Vector3.Distance(player1Instance.transform.position, player1Goal.transform.position) < 1 && player1Instance.movement.Grounded)
+            if (player1Instance != null && Vector3.Distance(player1Instance.transform.position, player1Goal.transform.position) < 1 && player1Instance.movement.Grounded)
             {
                 player1Goal.SetActive(false);
                 player1GoalOpen.SetActive(true);
