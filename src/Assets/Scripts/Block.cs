@@ -37,7 +37,7 @@ public class Block : MonoBehaviour
         if (Physics2D.OverlapBox(col.bounds.center, col.bounds.extents, 0, blockMask) != null)
         {
             transform.position += new Vector3(0, 1, 0);
-            PosisitonBlock();
+            PositionBlock();
         }
         col.enabled = true;
     }
@@ -129,7 +129,7 @@ public class Block : MonoBehaviour
             hit.collider.GetComponent<Block>().holdingBlock = this;
         }
 
-        PosisitonBlock();
+        PositionBlock();
     }
     public void EnableMovement()
     {
@@ -137,7 +137,7 @@ public class Block : MonoBehaviour
         body.isKinematic = false;
     }
 
-    public void PosisitonBlock(bool right = true)
+    public void PositionBlock(bool right = true)
     {
         transform.position = new Vector3(Mathf.Round(transform.position.x), Mathf.Round(transform.position.y), 0);
     }

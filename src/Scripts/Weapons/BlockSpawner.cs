@@ -25,7 +25,7 @@ public class BlockSpawner : MonoBehaviour
         {
             Vector3 blockSpawnPos = new Vector3(-0.5f, -1.5f, 0);
             Block clone = Instantiate(BlockPrefab, transform.position + blockSpawnPos, Quaternion.identity);
-            clone.PosisitonBlock(movement.Direction == 1);
+            clone.PositionBlock(movement.Direction == 1);
             clone.Init(col, movement.body.velocity.y);
             if(buildHat.activeSelf)
             {
