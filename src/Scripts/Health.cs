@@ -26,7 +26,7 @@ public class Health : MonoBehaviour
     {
         if (DeadPrefab != null)
         {
-            GameObject g = Instantiate(DeadPrefab, transform.position, Quaternion.identity);
+            Instantiate(DeadPrefab, transform.position, Quaternion.identity);
         }
 
         BroadcastMessage("OnDie", SendMessageOptions.DontRequireReceiver);

@@ -122,7 +122,6 @@ public class Block : MonoBehaviour
                 other.AddDBlock(this);
             }
         }
-        hit = new RaycastHit2D();
         hit = Physics2D.Raycast(new Vector2(col.bounds.center.x, col.bounds.max.y + 0.01f), Vector2.up, 0.1f, blockMask);
         if (hit.collider != null && hit.collider.tag == "Block")
         {

@@ -46,7 +46,7 @@ public class PlayerMovement : MonoBehaviour
         bool jump = inputInstance.Jump;
         Move(moveInput, jump);
 
-        RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.position.x, col.bounds.max.y), Vector2.up, 0.1f, (int)environmentMask);
+        RaycastHit2D hit = Physics2D.Raycast(new Vector2(transform.position.x, col.bounds.max.y), Vector2.up, 0.1f, environmentMask);
         if (hit.collider != null)
             if (hit.collider.tag == "Block")
                 hit.collider.gameObject.SendMessage("TakeDamage", 300);
@@ -83,9 +83,7 @@ public class PlayerMovement : MonoBehaviour
             }
             else
             {
-                float velocityX = body.velocity.x;
-                velocityX = 0;
-                body.velocity = new Vector2(velocityX, body.velocity.y);
+                body.velocity = new Vector2(0, body.velocity.y);
             }
             if (jump)
                 Jump();
@@ -136,10 +134,10 @@ public class PlayerMovement : MonoBehaviour
     }
     public bool RaycastSurface(Vector2 pointA, Vector2 pointB, Vector2 direction)
     {
-        RaycastHit2D hit = Physics2D.Raycast(pointA, direction, 0.01f, (int)environmentMask);
+        RaycastHit2D hit = Physics2D.Raycast(pointA, direction, 0.01f, environmentMask);
         if (hit.collider != null)
             return true;
-        hit = Physics2D.Raycast(pointB, direction, 0.01f, (int)environmentMask);
+        hit = Physics2D.Raycast(pointB, direction, 0.01f, environmentMask);
         if (hit.collider != null)
             return true;
         return false;

@@ -49,7 +49,7 @@ public class PlayerManager : MonoBehaviour
                 if(w.WeaponObject.activeSelf)
                 {
                     w.WeaponObject.SetActive(false);
-                    GameObject newPickup = Instantiate(w.DropPrefab, currentPickup.transform.position, Quaternion.identity);
+                    Instantiate(w.DropPrefab, currentPickup.transform.position, Quaternion.identity);
                 }
             }
             Weapons[pickup.weaponIndex].WeaponObject.SetActive(true);
@@ -91,7 +91,7 @@ public class PlayerManager : MonoBehaviour
         {
             if (w.WeaponObject.activeSelf)
             {
-                GameObject newPickup = Instantiate(w.DropPrefab, transform.position, Quaternion.identity);
+                Instantiate(w.DropPrefab, transform.position, Quaternion.identity);
             }
         }
     }

@@ -67,7 +67,7 @@ public class Projectile : MonoBehaviour
     {
         if (deathPrefab != null)
         {
-            GameObject g = Instantiate(deathPrefab, hit.point, Quaternion.identity);
+            Instantiate(deathPrefab, hit.point, Quaternion.identity);
         }
         if (splashRadius > 0)
         {
