@@ -5,8 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job, through the example's scenes: keys held and frames stepped as the program does.
-public class Jobs
+// A test for each thing the game does: keys held and frames stepped in the example's scenes.
+public class GameTests
 {
     GameController level;
     PlayerManager P1 => level.player1Instance;
